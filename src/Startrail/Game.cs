@@ -200,6 +200,9 @@ namespace Startrail
 			lastStarID = 0;
 			
 			multiplier = 1f;
+			health = 1f;
+			score = 0;
+			shieldCount = 2;
 			
 			
 			stars = new List<Sprite>();
@@ -372,8 +375,8 @@ namespace Startrail
 				// An object has left the screen once its world Y exceeds HEIGHT - mDistance + 64,
 				// i.e. 64 pixels below the bottom edge after the camera translation.
 				if(star.mPos.Y > HEIGHT - mDistance + 64){
-					// A missed star costs 5 speed; reaching zero sets health to 0, but game over
-					// only fires when health drops below 0.
+					// A missed star costs 5 speed; reaching zero sets health to 0, which ends the
+					// game.
 					mSpeed -= 5;
 					if(mSpeed <= 0){
 						health = 0;
@@ -436,8 +439,8 @@ namespace Startrail
 					Vector2 diff = enemy.mPos - player.mPos;
 					if(diff.Length() < 40){
 						// The shield is raised only while no finger touches the screen, so a hit
-						// costs a shield only when the player has let go.
-						if(shieldOn){
+						// costs a shield only when the player has let go and one is left.
+						if(shieldOn && shieldCount > 0){
 							shieldCount--;
 						}else{
 							health-=0.2f;
@@ -461,7 +464,7 @@ namespace Startrail
 			// Passive score per frame, e.g. mSpeed 200 gives 1 + 5 = 6 points.
 			score += 1+mSpeed/40; // Punkteberechnung
 			
-			if(health < 0){
+			if(health <= 0){
 								
 				// The keyboard dialog is asynchronous; the state written here is overwritten at
 				// once by HIGH, and HighscoreUpdate sets HIGH again when the dialog returns.
