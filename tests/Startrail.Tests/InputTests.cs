@@ -20,7 +20,7 @@ public class InputTests
 	{
 		List<int> states = new List<int>();
 		bool steered = false, shieldedBefore = false, shieldedAfter = false;
-		bool quit = TestGame.Play(b => TestGame.Tap(b, 240, 84) + String.Format(" mousemove {0} {1} mousedown 1 sleep 0.5 mouseup 1 sleep 0.3", b.X + 100, b.Y + 600), g => {
+		bool quit = TestGame.Play(b => TestGame.Tap(b, 240, 84) + String.Format(" mousemove {0} {1} mousedown 1 sleep 0.8 mouseup 1 sleep 0.3", b.X + 100, b.Y + 600), g => {
 			StatesSeen(g, states);
 			if(g.Get<int>("state") == TestGame.GAME){
 				Sprite player = g.Get<Sprite>("player");
