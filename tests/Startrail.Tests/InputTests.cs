@@ -24,8 +24,8 @@ public class InputTests
 			StatesSeen(g, states);
 			if(g.Get<int>("state") == TestGame.GAME){
 				Sprite player = g.Get<Sprite>("player");
-				bool touching = Math.Abs(player.mPos.X - 100) < 1;
-				steered |= touching && !g.Get<bool>("shieldOn");
+				bool atFinger = Math.Abs(player.mPos.X - 100) < 1;
+				steered |= atFinger && !g.Get<bool>("shieldOn");
 				shieldedBefore |= !steered && g.Get<bool>("shieldOn");
 				shieldedAfter |= steered && g.Get<bool>("shieldOn");
 			}
