@@ -9,18 +9,18 @@ using Microsoft.Xna.Framework.Media;
 
 class Star : Sprite
 {
-	private float mHelper;
+	private float mPhase;
 	
 	public Star()
 	{
 		Random r = new Random();
-		mHelper = r.Next(0,100);
+		mPhase = r.Next(0,100);
 	}
 	
 	public override void Update(int dt)
 	{
 		// Rocks the star within ±0.2 radians; the phase comes from a seed between 0 and 99.
-		mRot = (float)Math.Sin((double)mHelper) * 0.2f;
-		mHelper += 0.2f;
+		mRot = (float)Math.Sin(mPhase) * 0.2f;
+		mPhase += 0.2f;
 	}
 }
