@@ -90,7 +90,7 @@ class PSpawn : SpriteDecorator
 	public override void Draw(SpriteBatch sb)
 	{
 		foreach(Particle p in particles){
-			sb.Draw(mTexture, p.pos, mDim, c, p.rot, new Vector2(mTexture.Width/2f, mTexture.Height/2f), mScale, SpriteEffects.None, 0f);	
+			sb.Draw(mTexture, p.pos, mDim, mColor, p.rot, new Vector2(mTexture.Width/2f, mTexture.Height/2f), mScale, SpriteEffects.None, 0f);	
 		}
 		sprite.Draw(sb);
 	}

@@ -40,14 +40,14 @@ using Microsoft.Xna.Framework.Media;
 	
 	public int ID {get;set;}
 	
-	public Color c{
+	public Color mColor{
 		get;
 		set;
 	}
 	
 	public Sprite()
 	{
-		c = Color.White;
+		mColor = Color.White;
 		mScale = 1f;
 		mRot = 0f;
 		mTexture = null;
@@ -68,7 +68,7 @@ using Microsoft.Xna.Framework.Media;
 	
 	public virtual void Draw(SpriteBatch sb)
 	{
-		sb.Draw(mTexture, mPos, mDim, c, mRot, new Vector2(mTexture.Width/2f, mTexture.Height/2f), mScale, SpriteEffects.None, 0f);
+		sb.Draw(mTexture, mPos, mDim, mColor, mRot, new Vector2(mTexture.Width/2f, mTexture.Height/2f), mScale, SpriteEffects.None, 0f);
 	}
 	
 	public virtual void Update(int dt)

@@ -22,7 +22,7 @@ class SpriteDecorator : Sprite
 		this.mRot = sprite.mRot;
 		this.mScale = sprite.mScale;
 		this.mDim = sprite.mDim;
-		this.c = sprite.c;
+		this.mColor = sprite.mColor;
 		this.ID = sprite.ID;
 	}
 	

@@ -155,12 +155,12 @@ namespace Startrail
 			// Roughly 4% of stars become red particle emitters; of the rest, roughly 4% become
 			// blue shield stars.
 			if(ran.Next(0,100) > 95){
-				star.c = Color.Red;
+				star.mColor = Color.Red;
 				star = new PSpawn(star, 0f, 2.3f,0.3f, 40){
 					dirTolerance = 6.2831855f
 				};
 			}else if(ran.Next(0,100) > 95){
-				star.c = Color.PowderBlue;
+				star.mColor = Color.PowderBlue;
 			}
 			
 			stars.Add(star);
@@ -222,11 +222,11 @@ namespace Startrail
 			
 			shieldSprite = new Sprite();
 			shieldSprite.LoadTexture(Content, "shield");
-			shieldSprite.c = Color.PowderBlue;
+			shieldSprite.mColor = Color.PowderBlue;
 			
 			shieldIcon = new Sprite();
 			shieldIcon.LoadTexture(Content, "shield");
-			shieldIcon.c = Color.PowderBlue;
+			shieldIcon.mColor = Color.PowderBlue;
 			shieldIcon.mScale = 0.2f;
 			
 			player = new Sprite();
@@ -401,12 +401,12 @@ namespace Startrail
 						// Red stars are wrapped in PSpawn and are recognised by type plus colour;
 						// blue stars stay plain Star objects.
 						if(star is PSpawn){
-							if(star.c == Color.Red){
+							if(star.mColor == Color.Red){
 								score += (int)(50*multiplier);
 								health += 0.1f;
 							}
 						}else{
-							if(star.c == Color.PowderBlue){
+							if(star.mColor == Color.PowderBlue){
 								score += (int)(50*multiplier);
 								shieldCount++;
 							}else{

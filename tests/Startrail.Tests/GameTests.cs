@@ -65,12 +65,12 @@ public class GameTests
 			Assert.Equal(11, Meet(game, "stars", new Star(){ID = 6}));
 			Assert.Equal(1.1f, game.Get<float>("multiplier"), 4);
 			
-			Assert.Equal(50, Meet(game, "stars", new PSpawn(new Star(){ID = 9, c = Color.Red}, 0f, 2.3f, 0.3f, 40)));
+			Assert.Equal(50, Meet(game, "stars", new PSpawn(new Star(){ID = 9, mColor = Color.Red}, 0f, 2.3f, 0.3f, 40)));
 			Assert.Equal(1f, game.Get<float>("multiplier"));
 			Assert.Equal(0.62f, game.Get<float>("health"), 4);
 			
 			game.Set("mSpeed", 350);
-			Assert.Equal(55, Meet(game, "stars", new Star(){ID = 10, c = Color.PowderBlue}));
+			Assert.Equal(55, Meet(game, "stars", new Star(){ID = 10, mColor = Color.PowderBlue}));
 			Assert.Equal(3, game.Get<int>("shieldCount"));
 			Assert.Equal(350, game.Get<int>("mSpeed"));
 		});
