@@ -44,9 +44,9 @@ namespace Startrail
 		
 		Sprite player, shieldSprite, healthSprite, boxSprite, shieldIcon;
 		
-		Vector2 must;
+		Vector2 target;
 		SpriteFont font;
-		SpriteFont font2;
+		SpriteFont smallerFont;
 		int lastStarID;
 		
 		public KeyValuePair<String, Int32>[] highScore = new KeyValuePair<String, Int32>[]{
@@ -62,7 +62,7 @@ namespace Startrail
 		    new KeyValuePair<String, Int32>("WhyBother?", 500),
 			};
 		
-		int inc;
+		int nextStarID;
 		int score;
 		bool shieldOn;
 		
@@ -144,7 +144,7 @@ namespace Startrail
 			Sprite star = new Star();
 			star.LoadTexture(Content, "star");
 			star.mPos = new Vector2(ran.Next(64, WIDTH-64),y-starSpacing);
-			star.ID = inc++;
+			star.ID = nextStarID++;
 			
 			// Star spacing grows by 5% per spawn until it passes 392, e.g. 100 becomes 105, then
 			// 110.25.
@@ -180,7 +180,7 @@ namespace Startrail
 			
 			spriteBatch = new SpriteBatch(GraphicsDevice);
 			font = Content.Load<SpriteFont>("font");
-			font2 = Content.Load<SpriteFont>("smaller");
+			smallerFont = Content.Load<SpriteFont>("smaller");
 			
 			trails = new List<Sprite>();
 			
@@ -196,7 +196,7 @@ namespace Startrail
 		}
 		
 		void Init(){
-			inc = 0;
+			nextStarID = 0;
 			lastStarID = 0;
 			
 			multiplier = 1f;
@@ -233,8 +233,8 @@ namespace Startrail
 			player.LoadTexture(Content, "rocket");
 			player.mPos = new Vector2(WIDTH/2, HEIGHT- 72);
 			
-			// must is the horizontal target the rocket eases toward; touch input sets it.
-			must = player.mPos;
+			// target is the point whose X the rocket eases toward; touch input sets it.
+			target = player.mPos;
 			
 			mSpeed = 50;
 			
@@ -326,16 +326,16 @@ namespace Startrail
 					}
 					spriteBatch.End();
 					
-					int s = 64;
+					int y = 64;
 					
 					spriteBatch.Begin();
 					spriteBatch.DrawString(font, "Highscore",new Vector2(16,6),Color.White);
 					int i = 1;
 					foreach(KeyValuePair<String, Int32> k in highScore){
-						String n = String.Format("{0,2} {1,-14} {2,10}", i, k.Key, k.Value);
+						String line = String.Format("{0,2} {1,-14} {2,10}", i, k.Key, k.Value);
 						i++;
-							spriteBatch.DrawString(font2, n, new Vector2(20,s), Color.White);
-							s+=32;
+							spriteBatch.DrawString(smallerFont, line, new Vector2(20,y), Color.White);
+							y+=32;
 					}
 					spriteBatch.End();
 					
@@ -362,7 +362,7 @@ namespace Startrail
 			player.SetPosition(new Vector2(player.mPos.X,-mDistance + HEIGHT - 128f));
 			
 			
-			float diffX = player.mPos.X - must.X;
+			float diffX = player.mPos.X - target.X;
 			if(diffX > 0.5 || diffX < -0.5){
 				// Moving half the remaining gap each frame gives an exponential ease toward the
 				// finger.
@@ -495,8 +495,8 @@ namespace Startrail
 		}
 		
 		void HighscoreUpdate(IAsyncResult result){
-		    String r = Guide.EndShowKeyboardInput(result);
-			PutHighScore(r, score);
+		    String name = Guide.EndShowKeyboardInput(result);
+			PutHighScore(name, score);
 			touching = true;
 			state = HIGH;
 		}
@@ -573,7 +573,7 @@ namespace Startrail
 						}
 					break;
 					case GAME:
-						must = new Vector2(touch.X, player.mPos.Y);
+						target = new Vector2(touch.X, player.mPos.Y);
 						shieldOn = false;
 					break;
 				}
@@ -589,10 +589,10 @@ namespace Startrail
 			highScore = highScore.OrderByDescending(e => e.Value).ToArray();
 		}
 
-		public bool IsInHighscores(int i){
+		public bool IsInHighscores(int score){
 			// Relies on highScore being sorted descending with exactly ten entries, so index 9
 			// holds the lowest score.
-			return i>highScore[9].Value;
+			return score>highScore[9].Value;
 		}
 		public void PutHighScore(String playerName, int score){
 			if(IsInHighscores(score)){
