@@ -157,7 +157,7 @@ namespace Startrail
 			if(ran.Next(0,100) > 95){
 				star.mColor = Color.Red;
 				star = new PSpawn(star, 0f, 2.3f,0.3f, 40){
-					dirTolerance = 6.2831855f
+					dirTolerance = MathHelper.TwoPi
 				};
 			}else if(ran.Next(0,100) > 95){
 				star.mColor = Color.PowderBlue;
