@@ -526,8 +526,7 @@ namespace Startrail
 			healthSprite.Draw(spriteBatch);
 			
 			for(int i = 0; i < shieldCount; i++){
-				Vector2 pos = new Vector2(12 + i*32, 64);
-				shieldIcon.mPos = pos;
+				shieldIcon.mPos = new Vector2(12 + i*32, 64);
 				shieldIcon.Draw(spriteBatch);
 			}
 			
@@ -628,8 +627,7 @@ namespace Startrail
 							while(!reader.EndOfStream){
 								// The file stores each entry as two lines, a name followed by its
 								// score.
-								String[] kvp = {reader.ReadLine(), reader.ReadLine()};
-								highScore[i++] = new KeyValuePair<String, Int32>(kvp[0], int.Parse(kvp[1]));
+								highScore[i++] = new KeyValuePair<String, Int32>(reader.ReadLine(), int.Parse(reader.ReadLine()));
 							}
 						}
 					}
