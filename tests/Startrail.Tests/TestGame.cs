@@ -110,7 +110,7 @@ class TestGame : Startrail.Game
 				watch(g);
 				updates++;
 				if(updates == 1){
-					xdotool = Process.Start("xdotool", "search --sync --name ^" + g.Window.Title + "$ windowfocus --sync" + script(g.Window.ClientBounds));
+					xdotool = Process.Start("xdotool", "search --sync --onlyvisible --name ^" + g.Window.Title + "$ windowfocus --sync" + script(g.Window.ClientBounds));
 				}
 				if(xdotool != null && xdotool.HasExited && end == 600){
 					end = updates + 30;
